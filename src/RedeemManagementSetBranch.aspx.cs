@@ -192,6 +192,7 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
         {
             script = "alert('" + "กรุณาเลือกรายการที่ต้องการ" + "');";
         }
+        ScriptManager.RegisterStartupScript(this, this.GetType(), "script_ref_name", script, true);
     }
 
     protected void bntDeleteShop_Click(object sender, EventArgs e)

@@ -1,0 +1,16 @@
+CREATE TABLE IF NOT EXISTS productlevel (
+  ProductLevelID INT PRIMARY KEY,
+  ProductLevelName VARCHAR(100),
+  IsShop TINYINT NOT NULL DEFAULT 0,
+  MasterShop TINYINT NOT NULL DEFAULT 0,
+  Deleted TINYINT NOT NULL DEFAULT 0
+);
+CREATE TABLE IF NOT EXISTS redeempointsetting (
+  RedeemID INT PRIMARY KEY,
+  updateBy INT,
+  UpdateDate DATETIME
+);
+CREATE TABLE IF NOT EXISTS redeempointshoplink (
+  RedeemID INT NOT NULL,
+  ShopID INT NOT NULL
+);
