@@ -4,18 +4,21 @@ using MySql.Data.MySqlClient;
 using Xunit;
 
 // Works the page of the running site (./start.sh) as a browser does, on redeem 9000 and shops 9001-9007 of its own.
-public class RedeemManagementSetBranchTests
+public class RedeemManagementSetBranchTests : IDisposable
 {
+    const string Clean = "delete from productlevel where ProductLevelID between 9001 and 9007; delete from redeempointshoplink where RedeemID = 9000 or ShopID between 9001 and 9007;" +
+        "delete from redeempointsetting where RedeemID = 9000;";
     readonly HttpClient client = new(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri("http://127.0.0.1:8080/") };
     string page = "";
 
     public RedeemManagementSetBranchTests()
     {
-        Sql("delete from productlevel where ProductLevelID between 9001 and 9007; delete from redeempointshoplink where RedeemID = 9000;" +
-            "delete from redeempointsetting where RedeemID = 9000; insert into redeempointsetting(RedeemID) values (9000);" +
+        Sql(Clean + "insert into redeempointsetting(RedeemID) values (9000);" +
             "insert into productlevel values (9001,'Shop A',1,0,0),(9002,'Shop B',1,0,0),(9003,'Master',1,1,0),(9004,'Gone',1,0,1)," +
             "(9005,'Office',0,0,0),(9006,'Shop C',1,0,0),(9007,'Shop D',1,0,0); insert into redeempointshoplink values (9000,9006),(9000,9007);");
     }
+
+    public void Dispose() => Sql(Clean);
 
     static object? Sql(string sql)
     {
