@@ -90,11 +90,11 @@ public class RedeemManagementSetBranchTests : IDisposable
     public async Task SelectAllThenClearEveryBox(string grid, string select, string clear)
     {
         await Open();
+        string[] Boxes() => Regex.Matches(page, $"<input[^>]*name=\"{grid}\\$[^>]*>").Select(m => m.Value).ToArray();
         await Post("__EVENTTARGET=" + select);
-        var boxes = Regex.Matches(page, $"<input[^>]*name=\"{grid}\\$[^>]*>").Select(m => m.Value).ToList();
-        Assert.NotEmpty(boxes);
-        Assert.All(boxes, box => Assert.Contains("checked=\"checked\"", box));
+        Assert.NotEmpty(Boxes());
+        Assert.All(Boxes(), box => Assert.Contains("checked=\"checked\"", box));
         await Post("__EVENTTARGET=" + clear);
-        Assert.All(Regex.Matches(page, $"<input[^>]*name=\"{grid}\\$[^>]*>"), box => Assert.DoesNotContain("checked", box.Value));
+        Assert.All(Boxes(), box => Assert.DoesNotContain("checked", box));
     }
 }
