@@ -152,7 +152,8 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
         {
             if (DataProduct[0].ToString() == "0")//เลือก All
             {//เลือกทั้งหมด
-                DataTable dt = objDB.List("select * from productlevel where IsShop = 1 and Deleted = 0", objConn);
+                DataTable dt = FilterProductLevel(objDB.List("select * from productlevel where IsShop = 1 and MasterShop = 0 and Deleted = 0", objConn));
+                dt.AcceptChanges();
                 
                 DataProduct.Clear();
                 for (int i = 0; i < dt.Rows.Count; i++)
