@@ -76,17 +76,15 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
     }
     private void IntProductBranch()
     {
-        DataTable dtProductLinkbranch = new DataTable();
-        dtProductLinkbranch = ShopData();
+        DataTable dtProductLinkbranch = ShopData();
         GvBranch.DataSource = dtProductLinkbranch;
         GvBranch.DataBind();
     }
 
     private void IntProductLevel()
     {
-        DataTable dtProductLinkbranch = new DataTable();
         string _sql = "select * from productlevel where IsShop = 1 and MasterShop = 0 and  Deleted =0 order by ProductLevelName";
-        dtProductLinkbranch = objDB.List(_sql, objConn);
+        DataTable dtProductLinkbranch = objDB.List(_sql, objConn);
         dtProductLinkbranch = FilterProductLevel(dtProductLinkbranch);
         GvProductleve.DataSource = dtProductLinkbranch;
         GvProductleve.DataBind();
@@ -144,8 +142,7 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
     protected void bntOk_Click(object sender, EventArgs e)
     {
         //ตรวจสอบว่าเลือกรายการ Level ครบถ่้วนแล้วหรือยัง
-        System.Collections.ArrayList DataProduct = new System.Collections.ArrayList();
-        DataProduct = checkedProduct();
+        System.Collections.ArrayList DataProduct = checkedProduct();
 
         string _sql = "";
         if (DataProduct.Count > 0)
@@ -199,8 +196,7 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
     protected void bntDeleteShop_Click(object sender, EventArgs e)
     {
         //หาร Shop ทีเลือก
-        System.Collections.ArrayList DataShopID = new System.Collections.ArrayList();
-        DataShopID = checkedShopID();
+        System.Collections.ArrayList DataShopID = checkedShopID();
         string _sql = "";
         if (DataShopID.Count > 0)
         {
