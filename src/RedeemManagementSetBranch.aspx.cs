@@ -84,9 +84,9 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
     private void IntProductLevel()
     {
         string _sql = "select * from productlevel where IsShop = 1 and MasterShop = 0 and  Deleted =0 order by ProductLevelName";
-        DataTable dtProductLinkbranch = objDB.List(_sql, objConn);
-        dtProductLinkbranch = FilterProductLevel(dtProductLinkbranch);
-        GvProductleve.DataSource = dtProductLinkbranch;
+        DataTable dtProductLevel = objDB.List(_sql, objConn);
+        dtProductLevel = FilterProductLevel(dtProductLevel);
+        GvProductleve.DataSource = dtProductLevel;
         GvProductleve.DataBind();
     }
 
