@@ -168,7 +168,7 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
 
             //update redeempointsetting
             string _sqlupdateProLevel = "update redeempointsetting set " +
-            " updateBy = " + Session[("StaffID")] +
+            " updateBy = " + Session["StaffID"] +
             " \r\n,UpdateDate = now()" +
             " \r\n where RedeemID = '" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(Request.QueryString["KeyID"].ToString()) + "'";
             try
@@ -216,7 +216,7 @@ public partial class RedeemManagementSetBranch : System.Web.UI.Page
 
             //update redeempointsetting
             string _sqlupdateShop = "update redeempointsetting set " +
-            " updateBy = " + Session[("StaffID")] +
+            " updateBy = " + Session["StaffID"] +
             " \r\n,UpdateDate = now()" +
             " \r\n where RedeemID = '" + MySql.Data.MySqlClient.MySqlHelper.EscapeString(Request.QueryString["KeyID"].ToString()) + "'";
             try
